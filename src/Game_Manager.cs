@@ -87,7 +87,7 @@ public class Game_Manager : MonoBehaviour
 
                 float totalHit = normal_hits + good_hits + perfect_hits;
                 // For example, 18 hits of 20 notes gives 90%, which ranks A.
-                float percent = (totalHit / total_notes) * 100f;
+                float percent = totalHit * 100f / total_notes;
                 percent_hit_text.text = percent.ToString("F1") + "%";
 
                 // Every threshold is strict, so exactly 95% ranks A and exactly 60% ranks F.
