@@ -33,7 +33,7 @@ public static class Program
             var keys = new List<KeyCode>();
             foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
-                if (Enum.TryParse(word, true, out KeyCode key))
+                if (Enum.TryParse(word, true, out KeyCode key) && Enum.IsDefined(key))
                 {
                     keys.Add(key);
                 }
